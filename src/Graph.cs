@@ -696,6 +696,7 @@ namespace ECU_Calib
 			set
 			{
 				bkgcolor = value;
+				this.BackColor = value;
 				this.Invalidate();
 			}
 		}

@@ -253,5 +253,17 @@ namespace ECU_Calib.Tests
 				Assert.InRange(scale.G2S_Y(scale.S2G_Y(p)), p - 1, p);
 			}
 		}
+
+		[Fact]
+		public void BackGroundColorPaintsBackground()
+		{
+			Graph graph = NewGraph();
+			graph.Size = new System.Drawing.Size(Width, Height);
+			graph.BackGroundColor = System.Drawing.Color.Navy;
+			Bitmap bmp = new Bitmap(Width, Height);
+			graph.DrawToBitmap(bmp, new Rectangle(0, 0, Width, Height));
+
+			Assert.True(Is(bmp, 2, 2, System.Drawing.Color.Navy));
+		}
 	}
 }
