@@ -178,9 +178,9 @@ namespace ECU_Calib
 			
 			InitScale();
 			
-			UpdateAxisY(m_grGreedY, m_grMax_Y, 0, g);
+			UpdateAxisY(m_grGreedY, m_grMax_Y, m_grMin_Y, g);
 
-			UpdateAxisX(m_grGreedX, m_grMax_X, 0, g);
+			UpdateAxisX(m_grGreedX, m_grMax_X, m_grMin_X, g);
 			
 			if (gr.GraphArray.Count != 0)
 			{
@@ -308,6 +308,7 @@ namespace ECU_Calib
 		public void Drop2Array(ArrayList al)
 		{
 			gr.GraphArray = al;
+			LastBegin = 0;
 			this.Invalidate();
 		}
 
@@ -488,10 +489,10 @@ namespace ECU_Calib
 				return;
 
 			// вычисление количества линий, которые нужно нарисовать
-			ulong  x = (ulong)(Min_X/greedx);
+			long  x = (long)(Min_X/greedx);
 			if(Min_X%greedx!=0)x++;
 			
-			ulong ub = (ulong)(Max_X/greedx);
+			long ub = (long)(Max_X/greedx);
 				
 			int countlocgreedy_2 = (int)(ub - x);
 
@@ -1002,6 +1003,7 @@ namespace ECU_Calib
 			set
 			{
 				m_grMin_X = value;
+				LastBegin = 0;
 			}
 		}
 

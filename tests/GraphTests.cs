@@ -195,6 +195,45 @@ namespace ECU_Calib.Tests
 		}
 
 		[Fact]
+		public void NegativeMinimaMoveTheAxes()
+		{
+			Graph graph = NewGraph(new double[] { -40, -40, 90, 90 });
+			graph.MinX = -50;
+			graph.MinY = -50;
+			Bitmap bmp = Render(graph, Width, Height);
+			CScale scale = ScaleOf(graph);
+
+			Assert.Equal(-50, scale.MinX_Graph);
+			Assert.True(MarkerIs(bmp, scale, -40, -40, System.Drawing.Color.Orange));
+			Assert.True(MarkerIs(bmp, scale, 90, 90, System.Drawing.Color.Orange));
+
+			// на 2100 единиц подписи через 100 не поместятся: шаг растет
+			ArrayList xs = new ArrayList();
+			graph.MinX = -2000;
+			graph.SetConvertX(delegate(double x) { xs.Add(x); return x.ToString(); });
+			Render(graph, Width, Height);
+			Assert.True((double)xs[2] < -100);
+		}
+
+		[Fact]
+		public void PointsComeBackAfterMinXOrDataChange()
+		{
+			Graph graph = NewGraph(new double[] { 10, 10, 30, 30, 60, 60, 90, 90 });
+			graph.MinX = 50;
+			Render(graph, Width, Height);
+			graph.MinX = 0;
+			Bitmap bmp = Render(graph, Width, Height);
+			Assert.True(MarkerIs(bmp, ScaleOf(graph), 10, 10, System.Drawing.Color.Orange));
+
+			// новые данные после того, как начало сдвинулось
+			graph.MinX = 50;
+			Render(graph, Width, Height);
+			graph.Drop2Array(new ArrayList(new object[] { new ArrayList(new double[] { 70, 20, 80, 30 }) }));
+			bmp = Render(graph, Width, Height);
+			Assert.True(MarkerIs(bmp, ScaleOf(graph), 70, 20, System.Drawing.Color.Orange));
+		}
+
+		[Fact]
 		public void WithMoreThanSixSeriesLaterStartOfFirstOrSeventhSetsPointCount()
 		{
 			double[] none = new double[0];
