@@ -3,10 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Diagnostics.Tracing;
 using System.Drawing.Drawing2D;
-using System.Management;
-using ECU_Calib;
 
 namespace ECU_Calib
 {
