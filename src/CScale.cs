@@ -21,20 +21,14 @@ namespace ECU_Calib
 		{
 			double dDataX = (MaxX_Graph - MinX_Graph);
 		
-			double ret = 0;
-			ret = (((MaxX_Screen - MinX_Screen)/dDataX) * (x - MinX_Graph) + MinX_Screen);
-
-			return (int)ret;
+			return (int)(((MaxX_Screen - MinX_Screen)/dDataX) * (x - MinX_Graph) + MinX_Screen);
 		}
 
 		public int G2S_Y(double y)
 		{
 			double dDataY = (MaxY_Graph - MinY_Graph);
 
-			double ret = 0;
-			ret = (((MaxY_Screen - MinY_Screen)/dDataY) * (y - MinY_Graph) + MinY_Screen);
-
-			return (int)ret;
+			return (int)(((MaxY_Screen - MinY_Screen)/dDataY) * (y - MinY_Graph) + MinY_Screen);
 		}
 
 		public double S2G_X(int X)
