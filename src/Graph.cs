@@ -409,20 +409,20 @@ namespace ECU_Calib
 			double d = Max_Y - Min_Y;
 			if (d == 0) d = 0.0001;
 
-			double dQwant = ((double)(scale.MaxY_Screen - scale.MinY_Screen))/d;
+			double dQwant = (scale.MaxY_Screen - scale.MinY_Screen)/d;
 			double dLengthGreedY = (locgreedy)*dQwant;
 
 			// если только можно - ось У самая левая
 			if (Min_Y <= 0 && Max_Y >= 0)
 			{
-				double y_0 = scale.G2S_Y((double)(0));
+				double y_0 = scale.G2S_Y(0);
 				int N_locgreedy = (int)((y_0 - TreasholdUpY)/dLengthGreedY);
 				
 				double realValue = 0;
 				string measureString = GetConvertY()(realValue);
 
 				g.DrawString(measureString, AxisFont, textBrush, (float)(textFieldX - m_YWidth), (int)(y_0 - halfH));
-				g.DrawLine(GreedPen, (int)textFieldX, (int)y_0, (int)(scale.MaxX_Screen), (int)y_0);
+				g.DrawLine(GreedPen, textFieldX, (int)y_0, (int)(scale.MaxX_Screen), (int)y_0);
 
 				// нарисуем для положительной части ось У
 				m_grNumLinesY_1 = N_locgreedy;
