@@ -640,10 +640,9 @@ namespace ECU_Calib
 			Rectangle rect = new Rectangle(0, 0, GraphXWidth, (int)TreasholdUpY);
 
 			//for the style of the title
-			StringFormat vsf = new StringFormat();
-			vsf.Alignment = StringAlignment.Center;
-			vsf.LineAlignment = StringAlignment.Center;
-			StringFormat style = vsf;
+			StringFormat style = new StringFormat();
+			style.Alignment = StringAlignment.Center;
+			style.LineAlignment = StringAlignment.Center;
 			//fill up the title
 			g.DrawString(title, titleFont, textBrush, rect, style);
 
@@ -659,7 +658,6 @@ namespace ECU_Calib
 			Size tSize = new Size(GraphXWidth - textFieldX - this.RightOffset, 20);
 			Rectangle hstringrect = new Rectangle(tPoint, tSize);
 
-			Pen penis = new Pen(Color.Blue, 3);
 			g.DrawString(axisX, textFont, textBrush, hstringrect, style);
 		}
 
