@@ -108,7 +108,7 @@ namespace ECU_Calib
 			this.SetStyle(ControlStyles.DoubleBuffer, false);
 			this.SetStyle(ControlStyles.ResizeRedraw, true);
 
-			AxisPen = new Pen(AxisLineColor, 3);
+			AxisPen = new Pen(AxisLineColor, AxisWidth);
 			AxisPen.StartCap = LineCap.ArrowAnchor;
 			GreedPen= new Pen(greedColor, greedWidth);
 			GreedPen.DashStyle = DashStyle.Dot;
