@@ -75,7 +75,7 @@ namespace ECU_Calib
 		private int m_grNumLinesY_1 =0;
 		private int m_grNumLinesY_2 =0;
 
-		private LegendControl _TranspatentLegend = new LegendControl();
+		private LegendControl _TransparentLegend = new LegendControl();
 		private LegendControl _XLegend;
 		private LegendControl _YLegend;
 
@@ -120,11 +120,11 @@ namespace ECU_Calib
 			this.SetConvertY(new ValueYConvert(One2OneConvert));
 
 			// Поставим в соответствие транспарант легенду
-			_TranspatentLegend.Left = -1000;
-			_TranspatentLegend.Top  = -1000;
-			_TranspatentLegend.Visible=true;
-			_TranspatentLegend.BackColor = Color.Transparent;
-			_TranspatentLegend.ForeColor = Color.Transparent;
+			_TransparentLegend.Left = -1000;
+			_TransparentLegend.Top  = -1000;
+			_TransparentLegend.Visible=true;
+			_TransparentLegend.BackColor = Color.Transparent;
+			_TransparentLegend.ForeColor = Color.Transparent;
 
 			// Создаем дочерние легенды осей
 			_XLegend = new LegendControl();
@@ -144,7 +144,7 @@ namespace ECU_Calib
 			_XLegend.Color = Color.Black;
 			_YLegend.Color = Color.Black;
 			// Привяжем их к общей легенды
-			this.Controls.Add(_TranspatentLegend);
+			this.Controls.Add(_TransparentLegend);
 			this.Controls.Add(_XLegend);
 			this.Controls.Add(_YLegend);
 
