@@ -55,7 +55,7 @@ namespace ECU_Calib
 		private float greedWidth= 1;
 		private float borderWidth=2;
 
-		private float	TreasholdUpY = 50;
+		private float	ThresholdUpY = 50;
 
 		private bool	bRightRect = false;
 
@@ -215,7 +215,7 @@ namespace ECU_Calib
 				
 				g.CompositingQuality = CompositingQuality.HighSpeed;
 				Region oldregion = g.Clip;
-				Region r = new Region(new Rectangle(textFieldX, (int)TreasholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)TreasholdUpY - this.TextFieldY));
+				Region r = new Region(new Rectangle(textFieldX, (int)ThresholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)ThresholdUpY - this.TextFieldY));
 				g.Clip = r;
 
 				for (int iAr = 0; iAr < gr.GraphArray.Count; iAr ++)
@@ -315,7 +315,7 @@ namespace ECU_Calib
 			scale.MinX_Screen = textFieldX;
 			scale.MaxX_Screen = GraphXWidth - RightOffset;
 		
-			scale.MinY_Screen = TreasholdUpY;
+			scale.MinY_Screen = ThresholdUpY;
 			scale.MaxY_Screen = GraphXHeigth - textFieldY;
 
 			scale.MaxX_Graph = m_grMax_X;
@@ -416,7 +416,7 @@ namespace ECU_Calib
 			if (Min_Y <= 0 && Max_Y >= 0)
 			{
 				double y_0 = scale.G2S_Y(0);
-				int N_locgreedy = (int)((y_0 - TreasholdUpY)/dLengthGreedY);
+				int N_locgreedy = (int)((y_0 - ThresholdUpY)/dLengthGreedY);
 				
 				double realValue = 0;
 				string measureString = GetConvertY()(realValue);
@@ -436,7 +436,7 @@ namespace ECU_Calib
 					g.DrawString(measureString, AxisFont, textBrush, (float)(textFieldX - m_YWidth), (float)(y_0 - halfH - s*dLengthGreedY));
 				}
 
-				g.Clip = new Region(new Rectangle(textFieldX, (int)TreasholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)TreasholdUpY - this.TextFieldY));
+				g.Clip = new Region(new Rectangle(textFieldX, (int)ThresholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)ThresholdUpY - this.TextFieldY));
 
 				for (s=1; s <= N_locgreedy; s++)
 				{
@@ -458,7 +458,7 @@ namespace ECU_Calib
 					g.DrawString(measureString, AxisFont, textBrush, (float)(textFieldX - m_YWidth), (float)(y_0 - halfH + s*dLengthGreedY));
 				}
 
-				g.Clip = new Region(new Rectangle(textFieldX, (int)TreasholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)TreasholdUpY - this.TextFieldY));
+				g.Clip = new Region(new Rectangle(textFieldX, (int)ThresholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)ThresholdUpY - this.TextFieldY));
 
 				for (s=1; s <= N_locgreedy; s++)
 				{
@@ -569,7 +569,7 @@ namespace ECU_Calib
 				string measureString = GetConvertX()(realValue);
 
 				g.DrawString(measureString, AxisFont, textBrush, (float)(x_0 - halfW), (float)scale.MaxY_Screen + 5f);
-				g.DrawLine(GreedPen, (int)(x_0), (int)(TreasholdUpY), (int)(x_0), (int)(GraphXHeigth - textFieldY));
+				g.DrawLine(GreedPen, (int)(x_0), (int)(ThresholdUpY), (int)(x_0), (int)(GraphXHeigth - textFieldY));
 
 				// нарисуем для левой части ось Х
 				int s;
@@ -580,11 +580,11 @@ namespace ECU_Calib
 					g.DrawString(measureString, AxisFont, textBrush, (float)(x_0 - halfW - s*dLengthGreedX), (float)(scale.MaxY_Screen + 5));
 				}
 
-				g.Clip = new Region(new Rectangle(textFieldX, (int)TreasholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)TreasholdUpY - this.TextFieldY));
+				g.Clip = new Region(new Rectangle(textFieldX, (int)ThresholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)ThresholdUpY - this.TextFieldY));
 
 				for (s=1; s <= N_locgreedx; s++)
 				{
-					g.DrawLine(GreedPen, (float)(x_0 - s*dLengthGreedX), TreasholdUpY, (float)(x_0 - s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
+					g.DrawLine(GreedPen, (float)(x_0 - s*dLengthGreedX), ThresholdUpY, (float)(x_0 - s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
 				}
 
 				g.ResetClip();
@@ -598,14 +598,14 @@ namespace ECU_Calib
 					realValue+=locgreedy;
 					measureString = GetConvertX()((realValue));
 					g.DrawString(measureString, AxisFont, textBrush, (float)(x_0 - halfW + s*dLengthGreedX), (float)(scale.MaxY_Screen + 5));
-					g.DrawLine(GreedPen, (float)(x_0 + s*dLengthGreedX), TreasholdUpY, (float)(x_0 + s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
+					g.DrawLine(GreedPen, (float)(x_0 + s*dLengthGreedX), ThresholdUpY, (float)(x_0 + s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
 				}
 
-				g.Clip = new Region(new Rectangle(textFieldX, (int)TreasholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)TreasholdUpY - this.TextFieldY));
+				g.Clip = new Region(new Rectangle(textFieldX, (int)ThresholdUpY, GraphXWidth - RightOffset - textFieldX, GraphXHeigth - (int)ThresholdUpY - this.TextFieldY));
 
 				for (s=1; s <= N_locgreedx; s++)
 				{
-					g.DrawLine(GreedPen, (float)(x_0 + s*dLengthGreedX), TreasholdUpY, (float)(x_0 + s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
+					g.DrawLine(GreedPen, (float)(x_0 + s*dLengthGreedX), ThresholdUpY, (float)(x_0 + s*dLengthGreedX), (float)(GraphXHeigth - textFieldY));
 				}
 
 				g.ResetClip();
@@ -637,7 +637,7 @@ namespace ECU_Calib
 		protected void DrawTitleAndAxis(System.Drawing.Graphics g)
 		{
 			SolidBrush textBrush = new SolidBrush(textColor);
-			Rectangle rect = new Rectangle(0, 0, GraphXWidth, (int)TreasholdUpY);
+			Rectangle rect = new Rectangle(0, 0, GraphXWidth, (int)ThresholdUpY);
 
 			//for the style of the title
 			StringFormat style = new StringFormat();
@@ -648,7 +648,7 @@ namespace ECU_Calib
 
 			//fill up the vertical axis axis
 			float m = g.MeasureString(axisY, this.textFont).Width / 2;
-			g.TranslateTransform(5, ((GraphXHeigth - TreasholdUpY - this.TextFieldY) / 2) + TreasholdUpY + m);
+			g.TranslateTransform(5, ((GraphXHeigth - ThresholdUpY - this.TextFieldY) / 2) + ThresholdUpY + m);
 			g.RotateTransform(-90);
 			g.DrawString(axisY, textFont, textBrush, 0, 0);
 			g.ResetTransform();
@@ -667,10 +667,10 @@ namespace ECU_Calib
 			SizeF measure = g.MeasureString(axisY, textFont);
 			textFieldX = (int)(measure.Height + 10 + m_YWidth);
 
-			g.DrawLine(BorderPen, textFieldX, TreasholdUpY, textFieldX, GraphXHeigth - textFieldY);
+			g.DrawLine(BorderPen, textFieldX, ThresholdUpY, textFieldX, GraphXHeigth - textFieldY);
 			g.DrawLine(BorderPen, GraphXWidth - RightOffset, GraphXHeigth - textFieldY, textFieldX, GraphXHeigth - textFieldY);
-			g.DrawLine(BorderPen, GraphXWidth - RightOffset, TreasholdUpY, textFieldX, TreasholdUpY);
-			g.DrawLine(BorderPen, GraphXWidth - RightOffset, TreasholdUpY, GraphXWidth - RightOffset, GraphXHeigth - textFieldY);
+			g.DrawLine(BorderPen, GraphXWidth - RightOffset, ThresholdUpY, textFieldX, ThresholdUpY);
+			g.DrawLine(BorderPen, GraphXWidth - RightOffset, ThresholdUpY, GraphXWidth - RightOffset, GraphXHeigth - textFieldY);
 		}
 
 
